@@ -9,9 +9,7 @@ namespace WeldeLio
         public string Id { get; set; }
         [JsonPropertyName("date")]
         public string Date { get; set; }
-        /// <summary>
-        /// This has no JsonPropertyName, so it is serialized under its C# name.
-        /// </summary>
+        [JsonPropertyName("outputDistances")]
         public bool OutputDistances { get; set; }
         /// <summary>
         /// Each record is an object array, written as a JSON array.

@@ -266,7 +266,7 @@ namespace WeldeLio
             content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/octet-stream");
             var httpResponse = await client.PostAsync(url, content);
             var response = JsonSerializer.Deserialize<BaseResponse>(await httpResponse.Content.ReadAsStringAsync());
-            OutputLog("[距離呈登録]", url, httpResponse, response);
+            OutputLog("[距離表登録]", url, httpResponse, response);
             return (0 == response.ErrorCode);
         }
 
