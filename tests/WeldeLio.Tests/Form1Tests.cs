@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using WeldeLio.Stubs;
 using Xunit;
@@ -6,17 +7,22 @@ namespace WeldeLio.Tests
 {
     public class Form1Tests
     {
-        const string Calc = "[運賃計算]", TokenDeleted = "[トークン削除]";
+        const string Information = "[ユーザー情報取得]", TokenCreated = "[トークン作成]", Tariff = "[運賃表登録]",
+            Profile = "[プロファイル登録]", Calc = "[運賃計算]", TokenDeleted = "[トークン削除]";
+        const string Failed = "\"errorCode\":[1-9]", Succeeded = "\"errorCode\":0";
 
-        /// <summary>The log with its white space taken out, so JSON reads on one line.</summary>
-        static string Compact(string log)
+        /// <summary>
+        /// The log's entries of one step in order, each with its white space taken out, so that
+        /// its JSON reads on one line. Every entry ends with an empty line.
+        /// </summary>
+        static string[] Entries(string log, string step)
         {
-            return Regex.Replace(log, @"\s", "");
+            return Regex.Split(log, @"\r?\n\r?\n").Where(e => e.StartsWith(step)).Select(e => Regex.Replace(e, @"\s", "")).ToArray();
         }
 
-        static int Count(string log, string step)
+        static string Click(string button, string password = FareService.Password, System.Action<FareService> setup = null)
         {
-            return Regex.Matches(log, Regex.Escape(step)).Count;
+            return FormRunner.ClickOnService(button, password, setup, text => text.Contains(TokenDeleted));
         }
 
         [Fact]
@@ -36,16 +42,55 @@ namespace WeldeLio.Tests
         [InlineData("buttonCalcCode", "\"fares\":[500,1010,520,330]", "\"fares\":[150,1500]")]
         public void JobLogsTheFaresOfTheShippedFiles(string button, params string[] batches)
         {
-            var log = Compact(FormRunner.ClickOnService(button, FareService.Password, null, text => text.Contains(TokenDeleted)));
+            var log = Click(button);
 
-            Assert.Equal(batches.Length, Count(log, Calc));
-            var at = 0;
-            foreach (var batch in batches)
-            {
-                at = log.IndexOf(batch, at);
-                Assert.True(at > 0, batch + " is not in the log: " + log);
-            }
-            Assert.Matches("\\[トークン削除\\][^\\[]*\"errorCode\":0", log);
+            var calcs = Entries(log, Calc);
+            Assert.Equal(batches.Length, calcs.Length);
+            for (var i = 0; i < batches.Length; i++) Assert.Contains(batches[i], calcs[i]);
+            Assert.Matches(Succeeded, Entries(log, TokenDeleted).Single());
+        }
+
+        [Fact]
+        public void WrongPasswordEndsCodeJobBeforeTheTry()
+        {
+            var log = FormRunner.ClickOnService("buttonCalcCode", "wrong", null, text => text.Contains(TokenCreated));
+
+            Assert.Matches(Failed, Entries(log, Information).Single());
+            Assert.Matches(Failed, Entries(log, TokenCreated).Single());
+            Assert.Empty(Entries(log, Tariff));
+            Assert.Empty(Entries(log, TokenDeleted));
+        }
+
+        [Fact]
+        public void WrongPasswordStopsParcelJobAtTheFirstUploadAndDeletesTheToken()
+        {
+            var log = Click("buttonCalcParcel", "wrong");
+
+            Assert.Matches(Failed, Entries(log, Tariff).Single());
+            Assert.Empty(Entries(log, Profile));
+            Assert.Empty(Entries(log, Calc));
+            Assert.Single(Entries(log, TokenDeleted));
+        }
+
+        [Fact]
+        public void NoCalcRecordAllowedSendsNoCalcAndDeletesTheToken()
+        {
+            var log = Click("buttonCalcArea", setup: service => service.MaxCalcRecord = 0);
+
+            Assert.Empty(Entries(log, Calc));
+            Assert.Matches(Succeeded, Entries(log, TokenDeleted).Single());
+        }
+
+        [Fact]
+        public void CalcCountLimitRefusesTheSecondBatchAndDeletesTheToken()
+        {
+            var log = Click("buttonCalcArea", setup: service => service.MaxCalcCount = 5);
+
+            var calcs = Entries(log, Calc);
+            Assert.Equal(2, calcs.Length);
+            Assert.Contains("\"fares\":[500,720,1000,1220]", calcs[0]);
+            Assert.Matches(Failed, calcs[1]);
+            Assert.Matches(Succeeded, Entries(log, TokenDeleted).Single());
         }
     }
 }
