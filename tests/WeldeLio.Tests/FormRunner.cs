@@ -74,18 +74,8 @@ namespace WeldeLio.Tests
                     form.Controls.Find("textBoxPassword", true)[0].Text = password;
                     var textBoxLog = form.Controls.Find("textBoxLog", true)[0];
                     ((Button)form.Controls.Find(button, true)[0]).PerformClick();
-                    var watch = Stopwatch.StartNew();
-                    while (!done(textBoxLog.Text) && watch.Elapsed < TimeSpan.FromSeconds(30))
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(10);
-                    }
-                    watch.Restart();
-                    while (watch.Elapsed < TimeSpan.FromMilliseconds(500))
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(10);
-                    }
+                    Pump(TimeSpan.FromSeconds(30), () => done(textBoxLog.Text));
+                    Pump(TimeSpan.FromMilliseconds(500), () => false);
                     var log = textBoxLog.Text;
                     form.Close();
                     return log;
@@ -93,6 +83,17 @@ namespace WeldeLio.Tests
             });
             uiWork.Add(() => run.RunSynchronously());
             return run.GetAwaiter().GetResult();
+        }
+
+        // Pumps messages until stop holds or the time passes.
+        static void Pump(TimeSpan time, Func<bool> stop)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!stop() && watch.Elapsed < time)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
         }
     }
 }
