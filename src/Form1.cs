@@ -7,6 +7,7 @@ using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Unicode;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
 using System.Windows.Forms;
@@ -21,6 +22,12 @@ namespace WeldeLio
         /// </summary>
         private static readonly HttpClient client = new HttpClient { Timeout = new TimeSpan(0, 5, 0) };
 
+        /// <summary>
+        /// Runs take turns with the shared client, so a click during a run waits for it to end
+        /// instead of replacing its headers and token.
+        /// </summary>
+        private static readonly SemaphoreSlim runLock = new SemaphoreSlim(1, 1);
+
         public Form1()
         {
             InitializeComponent();
@@ -30,6 +37,7 @@ namespace WeldeLio
 
         private async void ButtonCalcTsumiawase_ClickAsync(object sender, EventArgs e)
         {
+            await runLock.WaitAsync();
             try
             {
                 // The log is reset so it shows only this run.
@@ -80,10 +88,15 @@ namespace WeldeLio
                 // async void handler.
                 textBoxLog.Text += ex.ToString();
             }
+            finally
+            {
+                runLock.Release();
+            }
         }
 
         private async void ButtonCalcParcel_Click(object sender, EventArgs e)
         {
+            await runLock.WaitAsync();
             try
             {
                 textBoxLog.Text = "";
@@ -124,10 +137,15 @@ namespace WeldeLio
             {
                 textBoxLog.Text += ex.ToString();
             }
+            finally
+            {
+                runLock.Release();
+            }
         }
 
         private async void ButtonCalcArea_Click(object sender, EventArgs e)
         {
+            await runLock.WaitAsync();
             try
             {
                 textBoxLog.Text = "";
@@ -168,10 +186,15 @@ namespace WeldeLio
             {
                 textBoxLog.Text += ex.ToString();
             }
+            finally
+            {
+                runLock.Release();
+            }
         }
 
         private async void ButtonCalcCode_Click(object sender, EventArgs e)
         {
+            await runLock.WaitAsync();
             try
             {
                 textBoxLog.Text = "";
@@ -216,6 +239,10 @@ namespace WeldeLio
             catch (Exception ex)
             {
                 textBoxLog.Text += ex.ToString();
+            }
+            finally
+            {
+                runLock.Release();
             }
         }
 

@@ -50,6 +50,18 @@ namespace WeldeLio.Tests
             Assert.Matches(Succeeded, Entries(log, TokenDeleted).Single());
         }
 
+        // With one token allowed, the second job can take its token only once the first has deleted its own.
+        [Fact]
+        public void ClickDuringARunWaitsForItsEnd()
+        {
+            var log = FormRunner.ClickOnService("buttonCalcParcel", FareService.Password, service => service.MaxToken = 1,
+                text => text.Contains("profile170") && text.Contains(TokenDeleted), "buttonCalcArea");
+
+            Assert.All(Entries(log, "["), entry => Assert.Matches(Succeeded, entry));
+            Assert.Equal(2, Entries(log, Calc).Length);
+            Assert.Single(Entries(log, TokenDeleted));
+        }
+
         [Fact]
         public void WrongPasswordEndsCodeJobBeforeTheTry()
         {

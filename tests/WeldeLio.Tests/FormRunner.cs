@@ -25,9 +25,10 @@ namespace WeldeLio.Tests
 
         /// <summary>
         /// Hosts the stand-in service, as setup leaves it, on a free loopback port and clicks
-        /// button with the account's name and the given password until done holds.
+        /// button, and the button then if one is given, with the account's name and the given password
+        /// until done holds.
         /// </summary>
-        public static string ClickOnService(string button, string password, Action<FareService> setup, Func<string, bool> done)
+        public static string ClickOnService(string button, string password, Action<FareService> setup, Func<string, bool> done, string then = null)
         {
             var service = new FareService();
             setup?.Invoke(service);
@@ -35,7 +36,7 @@ namespace WeldeLio.Tests
             service.Start(url);
             try
             {
-                return Click(url, FareService.Name, password, button, done);
+                return Click(url, FareService.Name, password, button, done, then);
             }
             finally
             {
@@ -58,11 +59,12 @@ namespace WeldeLio.Tests
         }
 
         /// <summary>
-        /// Shows Form1 on the UI thread, fills its boxes, clicks one button and pumps messages
+        /// Shows Form1 on the UI thread, fills its boxes, clicks one button (and then, if given,
+        /// another while the first run goes on) and pumps messages
         /// until the log satisfies done or the time-out passes, then half a second more so that
         /// a step that should not follow would show. Returns the log text.
         /// </summary>
-        public static string Click(string url, string user, string password, string button, Func<string, bool> done)
+        public static string Click(string url, string user, string password, string button, Func<string, bool> done, string then = null)
         {
             var run = new Task<string>(() =>
             {
@@ -74,6 +76,7 @@ namespace WeldeLio.Tests
                     form.Controls.Find("textBoxPassword", true)[0].Text = password;
                     var textBoxLog = form.Controls.Find("textBoxLog", true)[0];
                     ((Button)form.Controls.Find(button, true)[0]).PerformClick();
+                    if (then != null) ((Button)form.Controls.Find(then, true)[0]).PerformClick();
                     Pump(TimeSpan.FromSeconds(30), () => done(textBoxLog.Text));
                     Pump(TimeSpan.FromMilliseconds(500), () => false);
                     var log = textBoxLog.Text;
