@@ -51,7 +51,7 @@ namespace WeldeLio
             this.buttonCalcTsumiawase.TabIndex = 6;
             this.buttonCalcTsumiawase.Text = "積合せ運賃計算";
             this.buttonCalcTsumiawase.UseVisualStyleBackColor = true;
-            this.buttonCalcTsumiawase.Click += new System.EventHandler(this.ButtonCalcTsumiawase_ClickAsync);
+            this.buttonCalcTsumiawase.Click += new System.EventHandler(this.ButtonCalcTsumiawase_Click);
             // 
             // label1
             // 

@@ -35,7 +35,7 @@ namespace WeldeLio
             textBoxUrl.Text = System.Configuration.ConfigurationManager.AppSettings["Url"];            
         }
 
-        private async void ButtonCalcTsumiawase_ClickAsync(object sender, EventArgs e)
+        private async void ButtonCalcTsumiawase_Click(object sender, EventArgs e)
         {
             await runLock.WaitAsync();
             try
